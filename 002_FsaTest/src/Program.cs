@@ -270,7 +270,7 @@ namespace FsaTest
             // The clock starts after the file is opened, so only parsing is timed. Each mode gets
             // a fresh IniFile.
             time = DateTime.Now;
-            ini.Open(stream, IniFile.ParseModes.Classic);
+            ini.Open(stream, IniFile.ParseModes.ClassicParsing);
             stream.Close();
 
             TimeSpan value = DateTime.Now - time;

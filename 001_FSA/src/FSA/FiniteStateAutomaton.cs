@@ -67,8 +67,10 @@ namespace FSA {
         /// </summary>
         /// <param name="p"></param>
         public void Run(RunParameters p) {
+            // A thread's name can be set only once, and pool threads are reused.
+            if (Thread.CurrentThread.Name == null)
+                Thread.CurrentThread.Name = "FSA async";
             // clone automaton
-            Thread.CurrentThread.Name = "FSA async";
             // Run works on a copy, so the state of this instance is not changed by the background
             // run.
             FiniteStateAutomaton fsa = StateCopy();
@@ -78,7 +80,7 @@ namespace FSA {
                 // char path below.
                 var br = new BinaryReader(p.Input);
                 var bw = new BinaryWriter(p.Output);
-                while (br.PeekChar() > 0) {
+                while (br.PeekChar() >= 0) {
                     var c = br.ReadInt32();
                     var r = fsa.Send(c);
                     if (p.WriteEcho)

@@ -323,7 +323,7 @@ namespace FSA
                         oldOutput = *op;
                     }
                     
-                    *(bp) = (char)(*op);
+                    *(bp) = charArray[i];
 
                     op++;
 
@@ -344,6 +344,7 @@ namespace FSA
             var parameters = new RunParameters();
             parameters.Input = thisStream;
             parameters.Output = otherStream;
+            parameters.WriteEcho = true;
 
             var asyncResult = mooreAutomaton.RunAsync(parameters);
 
@@ -355,19 +356,18 @@ namespace FSA
             string key = "";
             BinaryReader inputReader = new BinaryReader(otherStream);
             int output;
+            char character;
            
-            // The loop ends when the run completes, when the pipe's write side is closed, or when
-            // a read throws.
-            while (!asyncResult.IsCompleted)
+            // The loop ends when a read throws: Run closes the pipe when it is done, and the
+            // pipe, once drained, returns short.
+            while (true)
             {
-                if (((Pipe)otherStream).IsWriteClosed) return;
-                
                 try
                 {
                     
                     // Each record is two little-endian Int32 values, the character and then the
                     // output.
-                    buffer.Append((char)inputReader.ReadInt32());
+                    character = (char)inputReader.ReadInt32();
                     output = inputReader.ReadInt32();
 
                 }
@@ -402,6 +402,7 @@ namespace FSA
                         buffer = new StringBuilder();
                     oldOutput = output;
                 }
+                buffer.Append(character);
             }
         }
 

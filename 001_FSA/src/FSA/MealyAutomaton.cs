@@ -41,8 +41,8 @@ namespace FSA {
             MealySymbol transition = states[CurrentState].Table[input];
             // move to state asigned
             CurrentState = transition.State;
-            // return output of our new state
-            return states[CurrentState].Table[input].Output;
+            // return output of the transition taken
+            return transition.Output;
         }
 
         /// <summary>
@@ -72,8 +72,8 @@ namespace FSA {
                 throw new InvalidOperationException(String.Format("Cannot move to state {0} (index out of bounds).", transition.State));
             // move to state asigned
             CurrentState = transition.State;
-            // return output of our new state
-            return states[CurrentState].Table[input].Output;
+            // return output of the transition taken
+            return transition.Output;
         }
 
         /// <summary>

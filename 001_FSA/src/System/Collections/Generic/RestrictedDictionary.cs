@@ -110,7 +110,7 @@ namespace System.Collections.Generic {
         /// <exception cref="ArgumentException">value doesn't constraints.</exception>
         public new TValue this[TKey key] {
             get { return base[key]; }
-            set { if (valueConstraint != null && !valueConstraint(value)) throw new ArgumentException("The value does not match required constraints.", "value"); }
+            set { if (valueConstraint != null && !valueConstraint(value)) throw new ArgumentException("The value does not match required constraints.", "value"); base[key] = value; }
         }
     }
 }

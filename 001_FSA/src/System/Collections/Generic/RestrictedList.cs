@@ -51,7 +51,7 @@ namespace System.Collections.Generic {
             // The check runs before the base call, so a rejected item leaves the list unchanged.
             if (itemConstraint != null && !itemConstraint(item))
                 throw new ArgumentException("The item does not match required constraints.", "item");
-            base.Add(item);
+            base.Insert(index, item);
         }
 
         /// <summary>
@@ -62,12 +62,12 @@ namespace System.Collections.Generic {
         /// <exception cref="T:System.ArgumentException">One of the items in provided collection does not match the constraints.</exception>
         public new void InsertRange(Int32 index, IEnumerable<T> items) {
             // Every item is checked before any is added, so one rejected item leaves the list
-            // unchanged. The sequence is enumerated twice, once here and again in AddRange, so it
+            // unchanged. The sequence is enumerated twice, once here and again in InsertRange, so it
             // must yield the same items both times.
             foreach (T t in items)
                 if (itemConstraint != null && !itemConstraint(t))
                     throw new ArgumentException("One of the items does not match required constraints.", "items");
-            base.AddRange(items);
+            base.InsertRange(index, items);
         }
 
         /// <summary>
@@ -82,6 +82,7 @@ namespace System.Collections.Generic {
             set {
                 if (itemConstraint != null && !itemConstraint(value))
                     throw new ArgumentException("The item does not match required constraints.", "item");
+                base[index] = value;
             }
         }
     }
