@@ -24,9 +24,13 @@ namespace FSA.Tests {
             return Encoding.UTF8.GetString(stream.ToArray()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
+        private static void Open(IniFile ini, String text, IniFile.ParseModes mode) {
+            ini.Open(new MemoryStream(Encoding.ASCII.GetBytes(text)), mode);
+        }
+
         private static String[] Parse(String text, IniFile.ParseModes mode) {
             var ini = new IniFile();
-            ini.Open(new MemoryStream(Encoding.ASCII.GetBytes(text)), mode);
+            Open(ini, text, mode);
             return SavedLines(ini);
         }
 
@@ -55,6 +59,30 @@ namespace FSA.Tests {
         public void ParseModeGivesTheSectionsOfTheMooreMode(IniFile.ParseModes mode) {
             Assert.Equal(Parse(Text, IniFile.ParseModes.MooreAutomaton), Parse(Text, mode));
             Assert.Equal(Parse(TextWithTopKey, IniFile.ParseModes.MooreAutomaton), Parse(TextWithTopKey, mode));
+        }
+
+        [Theory]
+        [InlineData(IniFile.ParseModes.ParsingAutomaton)]
+        [InlineData(IniFile.ParseModes.MooreAutomaton)]
+        [InlineData(IniFile.ParseModes.MealyAutomaton)]
+        [InlineData(IniFile.ParseModes.FastMoore)]
+        [InlineData(IniFile.ParseModes.FastMealy)]
+        [InlineData(IniFile.ParseModes.AsyncMooreAutomaton)]
+        public void SecondOpenMergesKeysBeforeAnyHeader(IniFile.ParseModes mode) {
+            var ini = new IniFile();
+            Open(ini, "a=1\n[S]\nb=2\n", mode);
+            Open(ini, "c=3\n[S]\nd=4\n", mode);
+            Assert.Equal(new[] { "a=1", "c=3", "[S]", "b=2", "d=4" }, SavedLines(ini));
+        }
+
+        [Fact]
+        public void AsyncOpenStartsFromTheFirstState() {
+            for (Int32 attempt = 0; attempt < 20; attempt++) {
+                var ini = new IniFile();
+                Open(ini, "[A]\nk=v", IniFile.ParseModes.MooreAutomaton);
+                Open(ini, "x=1\n[B]\ny=2\n", IniFile.ParseModes.AsyncMooreAutomaton);
+                Assert.Equal(new[] { "[A]", "x=1", "[B]", "y=2" }, SavedLines(ini));
+            }
         }
 
         [Fact]

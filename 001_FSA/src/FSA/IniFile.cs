@@ -235,8 +235,7 @@ namespace FSA
                                 // Keys seen before any header go into the unnamed "" section.
                                 if(currSection == null)
                                 {
-                                    currSection = new Section();
-                                    sections.Add("", currSection);
+                                    currSection = this[""];
                                 }
                                 currSection[key] = buffer.ToString();
                                 break;
@@ -310,8 +309,7 @@ namespace FSA
                                     if (key == "") break;
                                     if(currSection == null)
                                     {
-                                        currSection = new Section();
-                                        sections.Add("", currSection);
+                                        currSection = this[""];
                                     }
                                     currSection[key] = new string(bufferPtr, 0, (int)(bp-bufferPtr));
                                     break;
@@ -346,10 +344,10 @@ namespace FSA
             parameters.Output = otherStream;
             parameters.WriteEcho = true;
 
+            mooreAutomaton.Reset();
             var asyncResult = mooreAutomaton.RunAsync(parameters);
 
             var oldOutput = NOTHING;
-            mooreAutomaton.Reset();
             var buffer = new StringBuilder();
             
             Section currSection = null;
@@ -391,8 +389,7 @@ namespace FSA
                                 if (key == "") break;
                                 if(currSection == null)
                                 {
-                                    currSection = new Section();
-                                    sections.Add("", currSection);
+                                    currSection = this[""];
                                 }
                                 currSection[key] = buffer.ToString();
                                 break;
