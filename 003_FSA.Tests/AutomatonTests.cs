@@ -194,6 +194,9 @@ namespace FSA.Tests {
             Assert.Equal(new[] { 0 }, fsa.StateOutput);
             fsa.Send(0);
             Assert.Equal(new[] { 0, 0 }, fsa.StateOutput);
+            fsa.Send(1);
+            Assert.Equal(1, fsa.CurrentState);
+            Assert.Equal(1, fsa.StateCopy().Send(0));
             fsa.Reset();
             Assert.Empty(fsa.OutputInput);
             Assert.Empty(fsa.StateOutput);
@@ -206,8 +209,12 @@ namespace FSA.Tests {
             Assert.Equal("odd", outputMapped.SendAndMap(1));
             var inputMapped = new InputMappedAutomaton<Char>(Parity()) { InputMap = { { 'x', 1 } } };
             Assert.Equal(1, inputMapped.Send('x'));
+            Assert.Equal(1, ((InputMappedAutomaton<Char>)inputMapped.ShallowCopy()).Send('x'));
             var mapped = new MappedAutomaton<Char, String>(Parity()) { InputMap = { { 'x', 1 }, { 'y', 0 } }, OutputMap = { { 0, "even" }, { 1, "odd" } } };
             Assert.Equal("odd", mapped.Send('x'));
+            Assert.Equal(1, mapped.CurrentState);
+            Assert.Equal("odd", ((MappedAutomaton<Char, String>)mapped.StateCopy()).Send('y'));
+            Assert.Equal("odd", ((MappedAutomaton<Char, String>)mapped.ShallowCopy()).Send('x'));
             Assert.Equal("odd", mapped.Send('y'));
             Assert.Equal("even", mapped.Send('x'));
             var match = new MatchAutomaton<Boolean, String>(Parity()) { InputMatch = b => b ? 1 : 0, OutputMatch = o => o == 1 ? "odd" : "even" };

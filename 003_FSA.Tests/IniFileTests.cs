@@ -15,6 +15,8 @@ namespace FSA.Tests {
     public class IniFileTests {
         private const String Text = "[Main]\nname=Ann Lee\nage = 42\n[Other]\nk=v\n";
         private const String TextWithTopKey = "top=1\r\n[Main]\r\nname=Ann Lee\r\n[Other]\r\nk=v\r\n";
+        /// <summary>A line with no '=', a key with no value, and no final line break.</summary>
+        private const String TextWithLooseLines = "; note\n[Main]\nempty=\nname=Ann\nlast=v";
 
         private static String[] SavedLines(IniFile ini) {
             var stream = new MemoryStream();
@@ -48,6 +50,7 @@ namespace FSA.Tests {
             ini.Open(new MemoryStream(Encoding.ASCII.GetBytes(Text)));
             Assert.Equal(new[] { "[Main]", "name=Ann Lee", "age = 42", "[Other]", "k=v" }, SavedLines(ini));
             Assert.Equal(new[] { "top=1", "[Main]", "name=Ann Lee", "[Other]", "k=v" }, Parse(TextWithTopKey, IniFile.ParseModes.MooreAutomaton));
+            Assert.Equal(new[] { "[Main]", "name=Ann", "last=v" }, Parse(TextWithLooseLines, IniFile.ParseModes.MooreAutomaton));
         }
 
         [Theory]
@@ -59,6 +62,7 @@ namespace FSA.Tests {
         public void ParseModeGivesTheSectionsOfTheMooreMode(IniFile.ParseModes mode) {
             Assert.Equal(Parse(Text, IniFile.ParseModes.MooreAutomaton), Parse(Text, mode));
             Assert.Equal(Parse(TextWithTopKey, IniFile.ParseModes.MooreAutomaton), Parse(TextWithTopKey, mode));
+            Assert.Equal(Parse(TextWithLooseLines, IniFile.ParseModes.MooreAutomaton), Parse(TextWithLooseLines, mode));
         }
 
         [Theory]
@@ -81,8 +85,10 @@ namespace FSA.Tests {
                 var ini = new IniFile();
                 Open(ini, "[A]\nk=v", IniFile.ParseModes.MooreAutomaton);
                 Open(ini, "x=1\n[B]\ny=2\n", IniFile.ParseModes.AsyncMooreAutomaton);
-                Assert.Equal(new[] { "[A]", "x=1", "[B]", "y=2" }, SavedLines(ini));
+                Assert.Equal(new[] { "[A]", "k=v", "x=1", "[B]", "y=2" }, SavedLines(ini));
             }
+            // A character beyond the table throws as in the Moore mode.
+            Assert.Throws<IndexOutOfRangeException>(() => new IniFile().Open(new MemoryStream(Encoding.UTF8.GetBytes("k=\u00e9\n")), IniFile.ParseModes.AsyncMooreAutomaton));
         }
 
         [Fact]

@@ -56,6 +56,13 @@ namespace FSA.Tests {
             output.Position = 0;
             Assert.Equal(new[] { 1, 1, 0, 1, 1, 0, 1, 1, 0, 1 }, ReadAll(output));
             Assert.Equal(0, fsa.CurrentState);
+            // The bytes of 0xE9 do not decode as one character.
+            var table = new MooreAsciiTableGenerator { Size = 256, SpecificCharacters = { { '\u00e9', 1 } } }.GenerateTable();
+            input = new MemoryStream(BitConverter.GetBytes(0xE9));
+            output = new MemoryStream();
+            new MooreAutomaton(new[] { new MooreState { Table = table }, new MooreState { Table = table, Output = 5 } })
+                .Run(new RunParameters { Input = input, Output = output, ReaderMode = RunParameters.IOMode.Int32 });
+            Assert.Equal(new[] { 5 }, ReadAll(new MemoryStream(output.ToArray())));
         }
 
         [Fact]
@@ -64,6 +71,11 @@ namespace FSA.Tests {
             Words().RunAsync(new RunParameters { Input = new MemoryStream(Encoding.ASCII.GetBytes("ab c")), Output = pipe });
             Assert.Equal(new[] { 1, 1, 0, 1 }, ReadAll(pipe));
             Assert.True(pipe.IsWriteClosed);
+            pipe = new Pipe { ReadTimeout = 10000 };
+            var fsa = Words();
+            var result = fsa.RunAsync(new RunParameters { Input = new MemoryStream(Encoding.UTF8.GetBytes("a\u00e9")), Output = pipe });
+            Assert.Equal(new[] { 1 }, ReadAll(pipe));
+            Assert.Throws<IndexOutOfRangeException>(() => fsa.EndInvoke(result));
         }
 
         [Fact]
@@ -86,6 +98,11 @@ namespace FSA.Tests {
             pipe.Close();
             Assert.Equal(3, pipe.Read(new Byte[8], 0, 8));
             Assert.Throws<IOException>(() => pipe.Write(new Byte[1], 0, 1));
+            // A transfer that ends after the timeout but is complete does not throw.
+            var bytes = new Byte[1 << 24];
+            pipe = new Pipe { ReadTimeout = 1, WriteTimeout = 1 };
+            pipe.Write(bytes, 0, bytes.Length);
+            Assert.Equal(bytes.Length, pipe.Read(bytes, 0, bytes.Length));
         }
 
         [Fact]

@@ -63,7 +63,7 @@ namespace FSA {
         /// Initializes a new instance of the <see cref="EventedAutomaton"/> class.
         /// </summary>
         /// <param name="fsa">The fsa to wrap.</param>
-        public EventedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; }
+        public EventedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Gets the output-fittred input that has been recenlty set to the fsa.
@@ -124,6 +124,7 @@ namespace FSA {
             stateOutput.Clear();
             stateInput.Clear();
             Fsa.Reset();
+            CurrentState = Fsa.CurrentState;
         }
 
         /// <summary>
@@ -135,6 +136,7 @@ namespace FSA {
             // Captured before Send so that a state change can be detected afterwards.
             Int32 beforeState = Fsa.CurrentState;
             Int32 result = Fsa.Send(input);
+            CurrentState = Fsa.CurrentState;
             // A single args object is shared by the OutputChange, StateChanged and Moved handlers.
             var ourEvent = new FsaEventArgs {
                 CurrentState = Fsa.CurrentState,
@@ -182,6 +184,14 @@ namespace FSA {
         public override FiniteStateAutomaton ShallowCopy() {
             // The handler lists are copied. The counters and history start empty in the copy.
             return new EventedAutomaton(Fsa.ShallowCopy()) { Moved = Moved, OutputChange = OutputChange, StateChanged = StateChanged };
+        }
+
+        /// <summary>
+        /// Creates a shallow copy of the automaton, with the wrapped automaton in its current state
+        /// </summary>
+        /// <returns></returns>
+        public override FiniteStateAutomaton StateCopy() {
+            return new EventedAutomaton(Fsa.StateCopy()) { Moved = Moved, OutputChange = OutputChange, StateChanged = StateChanged };
         }
     }
 }

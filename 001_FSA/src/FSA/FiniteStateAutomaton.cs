@@ -3,6 +3,7 @@
 using System;
 using System.Threading;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
 
 #endregion
 
@@ -47,7 +48,7 @@ namespace FSA {
         /// to current state of parent automaton
         /// </summary>
         /// <returns></returns>
-        public FiniteStateAutomaton StateCopy() {
+        public virtual FiniteStateAutomaton StateCopy() {
             // ShallowCopy starts the copy in state 0, so the current state is copied over
             // afterwards.
             var fsa = ShallowCopy();
@@ -80,7 +81,7 @@ namespace FSA {
                 // char path below.
                 var br = new BinaryReader(p.Input);
                 var bw = new BinaryWriter(p.Output);
-                while (br.PeekChar() >= 0) {
+                while (br.BaseStream.Position < br.BaseStream.Length) {
                     var c = br.ReadInt32();
                     var r = fsa.Send(c);
                     if (p.WriteEcho)
@@ -90,19 +91,19 @@ namespace FSA {
                 }
             } else {
                 var sr = new StreamReader(p.Input);
-                var bw = new BinaryWriter(p.Output);
-
-                int c;
-                // Read returns -1 at the end of the stream. The "> 0" test also stops on a
-                // character with code 0.
-                while ((c = sr.Read()) > 0) {
-                    var r = fsa.Send(c);
-                    if (p.WriteEcho)
-                        bw.Write(c);
-                    bw.Write(r);
+                // The writer is closed, and the output stream with it, only in the char path, also
+                // when Send throws, so that a reader of the output is not left waiting.
+                using (var bw = new BinaryWriter(p.Output)) {
+                    int c;
+                    // Read returns -1 at the end of the stream. The "> 0" test also stops on a
+                    // character with code 0.
+                    while ((c = sr.Read()) > 0) {
+                        var r = fsa.Send(c);
+                        if (p.WriteEcho)
+                            bw.Write(c);
+                        bw.Write(r);
+                    }
                 }
-                // The writer is closed, and the output stream with it, only in the char path.
-                bw.Close();
             }
 
 
@@ -122,5 +123,11 @@ namespace FSA {
             // handle to the run.
             return fn.BeginInvoke(parameters, null, null);
         }
+
+        /// <summary>
+        /// Waits for a run started by <see cref="RunAsync" /> to end, and throws what the run threw.
+        /// </summary>
+        /// <param name="result">The result that RunAsync returned.</param>
+        public void EndInvoke(IAsyncResult result) { ((RunDelegate)((AsyncResult)result).AsyncDelegate).EndInvoke(result); }
     }
 }

@@ -35,8 +35,8 @@ namespace FSA
             null,
             new ParsingState(){EmptyTransition = 4, Expressions = {{"\\n", NOTHING}}, Output = NOTHING},
             null,
-            new ParsingState(){EmptyTransition = 6, SpecificCharacters = {{'=', 7}}, Output = KEY},
-            new ParsingState(){EmptyTransition = 8, Output = NOTHING},
+            new ParsingState(){EmptyTransition = 6, SpecificCharacters = {{'=', 7}, {'\n', NOTHING}, {'\r', NOTHING}, {'\0', NOTHING}}, Output = KEY},
+            new ParsingState(){EmptyTransition = 8, SpecificCharacters = {{'\n', NOTHING}, {'\r', NOTHING}, {'\0', NOTHING}}, Output = NOTHING},
             new ParsingState(){EmptyTransition = 8, SpecificCharacters = {{'\n', NOTHING}, {'\r', NOTHING}, {'\0', NOTHING}}, Output = VALUE},
         }
     );
@@ -91,7 +91,7 @@ namespace FSA
                     Table = new AsciiTableGenerator<int>
                                  {
                                    EmptyTransition = 6,
-                                   SpecificCharacters = {{'=', 7}},
+                                   SpecificCharacters = {{'=', 7}, {'\n', NOTHING}, {'\r', NOTHING}, {'\0', NOTHING}},
                                  }.GenerateTable(),
                     Output = KEY
              },
@@ -100,6 +100,7 @@ namespace FSA
                     Table = new AsciiTableGenerator<int>
                                  {
                                     EmptyTransition = 8,
+                                    SpecificCharacters = {{'\n', NOTHING}, {'\r', NOTHING}, {'\0', NOTHING}},
                                  }.GenerateTable(),
                     Output = NOTHING
              },
@@ -249,6 +250,9 @@ namespace FSA
                 // began it. Spaces around '=' stay part of the key and the value.
                 buffer.Append((char)cStatus);
             }
+            // The input may end inside a value, with no line break to end it.
+            if (oldOutput == VALUE && key != "")
+                (currSection ?? this[""])[key] = buffer.ToString();
         }
 
         private void OpenClassic(Stream stream)
@@ -327,6 +331,8 @@ namespace FSA
 
                     bp += 1;
                 }
+                if (oldOutput == VALUE && key != "")
+                    (currSection ?? this[""])[key] = new string(bufferPtr, 0, (int)(bp-bufferPtr));
             }
         }
 
@@ -401,6 +407,10 @@ namespace FSA
                 }
                 buffer.Append(character);
             }
+            if (oldOutput == VALUE && key != "")
+                (currSection ?? this[""])[key] = buffer.ToString();
+            // Throws here what the run threw.
+            mooreAutomaton.EndInvoke(asyncResult);
         }
 
         /// <summary>

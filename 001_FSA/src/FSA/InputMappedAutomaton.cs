@@ -20,7 +20,7 @@ namespace FSA {
         /// Initializes a new instance of the <see cref="InputMappedAutomaton&lt;TInput&gt;"/> class.
         /// </summary>
         /// <param name="fsa">The fsa to wrap.</param>
-        public InputMappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; }
+        public InputMappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Gets or sets the input converting map.
@@ -31,21 +31,21 @@ namespace FSA {
         /// <summary>
         /// Sets the automaton to initial state
         /// </summary>
-        public override void Reset() { fsa.Reset(); }
+        public override void Reset() { fsa.Reset(); CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Sends a signal to automaton and calculates its ouput.
         /// </summary>
         /// <param name="input"></param>
         /// <returns>Output produced by automaton</returns>
-        public override Int32 Send(Int32 input) { return fsa.Send(input); }
+        public override Int32 Send(Int32 input) { Int32 output = fsa.Send(input); CurrentState = fsa.CurrentState; return output; }
 
         /// <summary>
         /// Sends the signal to automaton given object. Automaton results will be converted to numerical value.
         /// </summary>
         /// <param name="input">The input.</param>
         /// <returns></returns>
-        public Int32 Send(TInput input) { return fsa.Send(inputMap[input]); }
+        public Int32 Send(TInput input) { return Send(inputMap[input]); }
 
         /// <summary>
         /// Creates a shallow copy of the automaton
@@ -54,6 +54,12 @@ namespace FSA {
         /// <remarks>
         /// All class members added in inherited classed will be copied.
         /// </remarks>
-        public override FiniteStateAutomaton ShallowCopy() { return fsa.ShallowCopy(); }
+        public override FiniteStateAutomaton ShallowCopy() { return new InputMappedAutomaton<TInput>(fsa.ShallowCopy()) { inputMap = inputMap }; }
+
+        /// <summary>
+        /// Creates a shallow copy of the automaton, with the wrapped automaton in its current state
+        /// </summary>
+        /// <returns></returns>
+        public override FiniteStateAutomaton StateCopy() { return new InputMappedAutomaton<TInput>(fsa.StateCopy()) { inputMap = inputMap }; }
     }
 }

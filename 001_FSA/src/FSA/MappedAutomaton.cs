@@ -24,7 +24,7 @@ namespace FSA {
         /// Initializes a new instance of the <see cref="MappedAutomaton&lt;TInput, TOutput&gt;"/> class.
         /// </summary>
         /// <param name="fsa">The fsa to wrap.</param>
-        public MappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; }
+        public MappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Gets or sets the map containing mappings between inputs and one integer numbers.
@@ -47,14 +47,14 @@ namespace FSA {
         /// <summary>
         /// Sets the automaton to initial state
         /// </summary>
-        public override void Reset() { Fsa.Reset(); }
+        public override void Reset() { Fsa.Reset(); CurrentState = Fsa.CurrentState; }
 
         /// <summary>
         /// Sends a signal to automaton.
         /// </summary>
         /// <param name="input"></param>
         /// <returns>Output produced by automaton</returns>
-        public override Int32 Send(Int32 input) { return Fsa.Send(input); }
+        public override Int32 Send(Int32 input) { Int32 output = Fsa.Send(input); CurrentState = Fsa.CurrentState; return output; }
 
         /// <summary>
         /// Same as sending signar to the automaton, except conversion of signals and output numbers into objects.
@@ -62,7 +62,7 @@ namespace FSA {
         /// </summary>
         /// <param name="input">The input.</param>
         /// <returns></returns>
-        public TOutput Send(TInput input) { return outputMap[Fsa.Send(inputMap[input])]; }
+        public TOutput Send(TInput input) { return outputMap[Send(inputMap[input])]; }
 
         /// <summary>
         /// Creates a shallow copy of the automaton
@@ -71,6 +71,12 @@ namespace FSA {
         /// <remarks>
         /// All class members added in inherited classed will be copied.
         /// </remarks>
-        public override FiniteStateAutomaton ShallowCopy() { return Fsa.ShallowCopy(); }
+        public override FiniteStateAutomaton ShallowCopy() { return new MappedAutomaton<TInput, TOutput>(Fsa.ShallowCopy()) { inputMap = inputMap, outputMap = outputMap }; }
+
+        /// <summary>
+        /// Creates a shallow copy of the automaton, with the wrapped automaton in its current state
+        /// </summary>
+        /// <returns></returns>
+        public override FiniteStateAutomaton StateCopy() { return new MappedAutomaton<TInput, TOutput>(Fsa.StateCopy()) { inputMap = inputMap, outputMap = outputMap }; }
     }
 }

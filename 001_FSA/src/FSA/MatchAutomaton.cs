@@ -19,7 +19,7 @@ namespace FSA {
         /// Initializes a new instance of the <see cref="MatchAutomaton&lt;TInput, TOutput&gt;"/> class.
         /// </summary>
         /// <param name="fsa">The fsa to wrap.</param>
-        public MatchAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; }
+        public MatchAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Gets or sets the converter that converts output type TInput to integer input (used by underlying automaton).
@@ -42,14 +42,14 @@ namespace FSA {
         /// <summary>
         /// Sets the automaton to initial state
         /// </summary>
-        public override void Reset() { Fsa.Reset(); }
+        public override void Reset() { Fsa.Reset(); CurrentState = Fsa.CurrentState; }
 
         /// <summary>
         /// Sends a signal to automaton.
         /// </summary>
         /// <param name="input"></param>
         /// <returns>Output produced by automaton</returns>
-        public override Int32 Send(Int32 input) { return Fsa.Send(input); }
+        public override Int32 Send(Int32 input) { Int32 output = Fsa.Send(input); CurrentState = Fsa.CurrentState; return output; }
 
         /// <summary>
         /// Sends a signal to automaton. Mapping methods are used to match the input and output signals.
@@ -59,7 +59,7 @@ namespace FSA {
         public TOutput Send(TInput input) {
             // Both converters must be set before this overload is called. Send(Int32) skips them.
             int inputInt = inputMatch(input);
-            return outputMatch(Fsa.Send(inputInt));
+            return outputMatch(Send(inputInt));
         }
 
         /// <summary>
@@ -73,6 +73,17 @@ namespace FSA {
             // The converters are copied as references, and the wrapped automaton is copied too, so
             // the two wrappers move independently.
             return new MatchAutomaton<TInput, TOutput>(Fsa.ShallowCopy()) {
+                inputMatch = inputMatch,
+                outputMatch = outputMatch
+            };
+        }
+
+        /// <summary>
+        /// Creates a shallow copy of the automaton, with the wrapped automaton in its current state
+        /// </summary>
+        /// <returns></returns>
+        public override FiniteStateAutomaton StateCopy() {
+            return new MatchAutomaton<TInput, TOutput>(Fsa.StateCopy()) {
                 inputMatch = inputMatch,
                 outputMatch = outputMatch
             };

@@ -23,7 +23,7 @@ namespace FSA {
         /// Initializes a new instance of the <see cref="OutputMappedAutomaton&lt;TOutput&gt;"/> class.
         /// </summary>
         /// <param name="fsa">The fsa to wrap.</param>
-        public OutputMappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; }
+        public OutputMappedAutomaton(FiniteStateAutomaton fsa) { this.fsa = fsa; CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Gets or sets the output map that is used to convert automaton answer to specific objects.
@@ -34,14 +34,14 @@ namespace FSA {
         /// <summary>
         /// Sets the automaton to initial state
         /// </summary>
-        public override void Reset() { fsa.Reset(); }
+        public override void Reset() { fsa.Reset(); CurrentState = fsa.CurrentState; }
 
         /// <summary>
         /// Sends a signal to automaton.
         /// </summary>
         /// <param name="input"></param>
         /// <returns>Output produced by automaton</returns>
-        public override Int32 Send(Int32 input) { return fsa.Send(input); }
+        public override Int32 Send(Int32 input) { Int32 output = fsa.Send(input); CurrentState = fsa.CurrentState; return output; }
 
         /// <summary>
         /// Same as <code>Send(input)</code>, althought it transforms automaton results into specified object using this objects
@@ -49,7 +49,7 @@ namespace FSA {
         /// </summary>
         /// <param name="input">The input.</param>
         /// <returns></returns>
-        public TOutput SendAndMap(Int32 input) { return outputMap[fsa.Send(input)]; }
+        public TOutput SendAndMap(Int32 input) { return outputMap[Send(input)]; }
 
         /// <summary>
         /// Creates a shallow copy of the automaton
@@ -58,6 +58,12 @@ namespace FSA {
         /// <remarks>
         /// All class members added in inherited classed will be copied.
         /// </remarks>
-        public override FiniteStateAutomaton ShallowCopy() { return fsa.ShallowCopy(); }
+        public override FiniteStateAutomaton ShallowCopy() { return new OutputMappedAutomaton<TOutput>(fsa.ShallowCopy()) { outputMap = outputMap }; }
+
+        /// <summary>
+        /// Creates a shallow copy of the automaton, with the wrapped automaton in its current state
+        /// </summary>
+        /// <returns></returns>
+        public override FiniteStateAutomaton StateCopy() { return new OutputMappedAutomaton<TOutput>(fsa.StateCopy()) { outputMap = outputMap }; }
     }
 }

@@ -18,11 +18,12 @@ namespace System.IO {
         private readonly Byte[] buffer;
         /// <summary>
         /// These positions only grow. The buffer index is pos % bufferLength, and writePos -
-        /// readPos is the number of unread bytes, kept within 0..bufferLength.
+        /// readPos is the number of unread bytes, kept within 0..bufferLength. Each side reads the
+        /// other side's position through Interlocked, as the two sides run on two threads.
         /// </summary>
         private Int64 readPos, writePos;
-        private Int32 readTimeout, writeTimeout;
-        private Boolean closeWrite;
+        private Int64 readTimeout, writeTimeout;
+        private volatile Boolean closeWrite;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Pipe"/> class with default buffer length.
@@ -111,13 +112,13 @@ namespace System.IO {
                 Byte* aux2 = aux;
                 do {
                     // Once closed and drained, the loop stops with fewer bytes than requested.
-                    if (closeWrite && readPos == writePos)
+                    if (closeWrite && readPos == Interlocked.Read(ref writePos))
                         break;
-                    while (readPos < writePos && j < i) {
+                    while (readPos < Interlocked.Read(ref writePos) && j < i) {
                         // Example with bufferLength 16: readPos 18 reads index 2.
                         Byte* aux3 = auxThis + readPos % bufferLength;
                         *aux2 = *aux3;
-                        readPos++;
+                        Interlocked.Increment(ref readPos);
                         j++;
                         aux2++;
                     }
@@ -125,8 +126,8 @@ namespace System.IO {
                     if (j != i)
                         Thread.Sleep(1);
 
-                    // timeout exception
-                    if (readTimeout > 0)
+                    // timeout exception, only while bytes are still missing
+                    if (j != i && readTimeout > 0)
                         if (DateTime.Now.Ticks - enteredAt > readTimeout)
                             throw new TimeoutException();
                 } while (j != i);
@@ -158,19 +159,19 @@ namespace System.IO {
                 Byte* aux2 = aux;
                 do {
                     // Blocks while the buffer is full, until a reader frees space.
-                    while (writePos - readPos < bufferLength && j < i) {
+                    while (writePos - Interlocked.Read(ref readPos) < bufferLength && j < i) {
                         // Example with bufferLength 16: writePos 35 writes index 3.
                         Byte* aux3 = auxThis + writePos % bufferLength;
                         *aux3 = *aux2++;
-                        writePos++;
+                        Interlocked.Increment(ref writePos);
                         j++;
                     }
 
                     if (j != i)
                         Thread.Sleep(1);
 
-                    // timeout exception
-                    if (writeTimeout > 0)
+                    // timeout exception, only while bytes are still missing
+                    if (j != i && writeTimeout > 0)
                         if (DateTime.Now.Ticks - enteredAt > writeTimeout)
                             throw new TimeoutException();
                 } while (j != i);
@@ -199,7 +200,7 @@ namespace System.IO {
         /// A value, in miliseconds, that determines how long the stream will attempt to read before timing out.
         ///	</returns>
         /// <filterpriority>2</filterpriority>
-        public override Int32 ReadTimeout { get { return (Int32)(readTimeout / 10000); } set { readTimeout = value * 10000; } }
+        public override Int32 ReadTimeout { get { return (Int32)(readTimeout / 10000); } set { readTimeout = value * 10000L; } }
         /// <summary>
         /// Gets or sets a value, in miliseconds, that determines how long the stream will attempt to write before timing out.
         /// </summary>
@@ -208,7 +209,7 @@ namespace System.IO {
         /// A value, in miliseconds, that determines how long the stream will attempt to write before timing out.
         ///	</returns>
         /// <filterpriority>2</filterpriority>
-        public override Int32 WriteTimeout { get { return (Int32)(writeTimeout / 10000); } set { writeTimeout = value * 10000; } }
+        public override Int32 WriteTimeout { get { return (Int32)(writeTimeout / 10000); } set { writeTimeout = value * 10000L; } }
         /// <summary>
         /// When overridden in a derived class, gets a value indicating whether the current stream supports reading.
         /// </summary>
