@@ -31,23 +31,23 @@ namespace FSA
 
             // A key outside [0, size) throws. The table is local, so no partial table is ever
             // returned.
-            foreach(var stranition in transitions)
+            foreach(var transition in transitions)
             {
-                if (stranition.Key<0 || stranition.Key>=size)
+                if (transition.Key<0 || transition.Key>=size)
                 {
                     throw new ArgumentOutOfRangeException("", "The key must fit in the possible input range");
                 }
                 
-                table[stranition.Key] = stranition.Value;
+                table[transition.Key] = transition.Value;
             }
             int key;
             int val;
             // These are applied after Transitions, so they win on a shared key. Keys and values
             // become ints through GetHashCode, which for an Int32 is the value itself.
-            foreach(DictionaryEntry stranition2 in hashTransitions)
+            foreach(DictionaryEntry hashTransition in hashTransitions)
             {
-                key = stranition2.Key.GetHashCode();
-                val = stranition2.Value.GetHashCode();
+                key = hashTransition.Key.GetHashCode();
+                val = hashTransition.Value.GetHashCode();
 
                 if (key < 0 || key >= size)
                 {

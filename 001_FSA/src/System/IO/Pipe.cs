@@ -107,20 +107,20 @@ namespace System.IO {
 
             Int32 j = offset;
             Int64 enteredAt = DateTime.Now.Ticks;
-            fixed (Byte* aux = buffer)
-            fixed (Byte* auxThis = this.buffer) {
-                Byte* aux2 = aux;
+            fixed (Byte* callerBuffer = buffer)
+            fixed (Byte* pipeBuffer = this.buffer) {
+                Byte* callerByte = callerBuffer;
                 do {
                     // Once closed and drained, the loop stops with fewer bytes than requested.
                     if (closeWrite && readPos == Interlocked.Read(ref writePos))
                         break;
                     while (readPos < Interlocked.Read(ref writePos) && j < i) {
                         // Example with bufferLength 16: readPos 18 reads index 2.
-                        Byte* aux3 = auxThis + readPos % bufferLength;
-                        *aux2 = *aux3;
+                        Byte* pipeByte = pipeBuffer + readPos % bufferLength;
+                        *callerByte = *pipeByte;
                         Interlocked.Increment(ref readPos);
                         j++;
-                        aux2++;
+                        callerByte++;
                     }
                     // This is busy-polling at about 1 ms while waiting for the writer.
                     if (j != i)
@@ -154,15 +154,15 @@ namespace System.IO {
             Int64 enteredAt = DateTime.Now.Ticks;
 
             // write to continuos memory should be faster and somewhat more memory efficient and not increases buffer
-            fixed (Byte* aux = buffer)
-            fixed (Byte* auxThis = this.buffer) {
-                Byte* aux2 = aux;
+            fixed (Byte* callerBuffer = buffer)
+            fixed (Byte* pipeBuffer = this.buffer) {
+                Byte* callerByte = callerBuffer;
                 do {
                     // Blocks while the buffer is full, until a reader frees space.
                     while (writePos - Interlocked.Read(ref readPos) < bufferLength && j < i) {
                         // Example with bufferLength 16: writePos 35 writes index 3.
-                        Byte* aux3 = auxThis + writePos % bufferLength;
-                        *aux3 = *aux2++;
+                        Byte* pipeByte = pipeBuffer + writePos % bufferLength;
+                        *pipeByte = *callerByte++;
                         Interlocked.Increment(ref writePos);
                         j++;
                     }
@@ -227,7 +227,7 @@ namespace System.IO {
         /// </summary>
         /// <value></value>
         /// <returns>true if the stream supports writing; otherwise, false.</returns>
-        public override Boolean CanWrite { get { return !closeWrite; ; } }
+        public override Boolean CanWrite { get { return !closeWrite; } }
         /// <summary>
         /// When overridden in a derived class, gets the length in bytes of the stream.
         /// </summary>
