@@ -30,7 +30,7 @@ namespace FSA
         new ParsingState[]
         {
             new ParsingState(){EmptyTransition = 6, SpecificCharacters = {{'[', SECTION_NAME}}, Expressions = {{"\\s", NOTHING}}, Output = NOTHING},
-            new ParsingState(){EmptyTransition = 2, Expressions = {{"\\s", 1}}, Output = NOTHING},
+            new ParsingState(){EmptyTransition = 2, Expressions = {{"\\s", SECTION_NAME}}, Output = NOTHING},
             new ParsingState(){EmptyTransition = 2, SpecificCharacters = {{']', 4}}, Output = SECTION_NAME},
             null,
             new ParsingState(){EmptyTransition = 4, Expressions = {{"\\n", NOTHING}}, Output = NOTHING},
@@ -62,7 +62,7 @@ namespace FSA
                     Table = new AsciiTableGenerator<int>
                                  {
                                     EmptyTransition = 2,
-                                    Expressions = {{"\\s", 1}},
+                                    Expressions = {{"\\s", SECTION_NAME}},
                                  }.GenerateTable(),
                     Output = NOTHING
              },
@@ -209,9 +209,9 @@ namespace FSA
                 if(parseMode == ParseModes.ParsingAutomaton)
                     output = parsingAutomaton.Send((char)cStatus);
                 else if(parseMode == ParseModes.MooreAutomaton)
-                    output = mooreAutomaton.Send((ushort)cStatus);
+                    output = mooreAutomaton.Send(cStatus);
                 else
-                    output = mealyAutomaton.Send((ushort)cStatus);
+                    output = mealyAutomaton.Send(cStatus);
                 // Tokens are taken only when the output changes. A stretch of equal outputs is one
                 // token.
                 if(output != oldOutput)
@@ -342,12 +342,11 @@ namespace FSA
         /// </summary>
         private void OpenAsync(Stream iniFile)
         {
-            Stream thisStream = iniFile;
-            Stream otherStream = new Pipe();
+            Stream pipe = new Pipe();
 
             var parameters = new RunParameters();
-            parameters.Input = thisStream;
-            parameters.Output = otherStream;
+            parameters.Input = iniFile;
+            parameters.Output = pipe;
             parameters.WriteEcho = true;
 
             mooreAutomaton.Reset();
@@ -358,7 +357,7 @@ namespace FSA
             
             Section currSection = null;
             string key = "";
-            BinaryReader inputReader = new BinaryReader(otherStream);
+            BinaryReader inputReader = new BinaryReader(pipe);
             int output;
             char character;
            

@@ -58,8 +58,7 @@ namespace FSA {
         /// <returns>Output produced by automaton</returns>
         public TOutput Send(TInput input) {
             // Both converters must be set before this overload is called. Send(Int32) skips them.
-            int inputInt = inputMatch(input);
-            return outputMatch(Send(inputInt));
+            return outputMatch(Send(inputMatch(input)));
         }
 
         /// <summary>

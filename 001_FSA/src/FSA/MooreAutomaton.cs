@@ -145,8 +145,7 @@ namespace FSA {
             var newArray = new MealyState[newStateCount];
             Array.Copy(reordered, newArray, newArray.Length);
 
-            var mealy = new MealyAutomaton(newArray);
-            return mealy;
+            return new MealyAutomaton(newArray);
         }
 
 #pragma warning disable 1591

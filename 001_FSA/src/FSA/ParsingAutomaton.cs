@@ -32,8 +32,7 @@ namespace FSA {
         /// <returns>Output produced by automaton</returns>
         public override Int32 Send(Int32 input) {
             // The number is matched in its decimal text form, for example 42 becomes "42".
-            string inputString = input.ToString();
-            return Send(inputString);
+            return Send(input.ToString());
         }
 
         /// <summary>
@@ -89,8 +88,7 @@ namespace FSA {
         /// </remarks>
         public override FiniteStateAutomaton ShallowCopy() {
             // The copy shares the states array and starts in state 0.
-            var copy = new ParsingAutomaton(states);
-            return copy;
+            return new ParsingAutomaton(states);
         }
     }
 }

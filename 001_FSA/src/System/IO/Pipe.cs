@@ -200,7 +200,7 @@ namespace System.IO {
         /// A value, in miliseconds, that determines how long the stream will attempt to read before timing out.
         ///	</returns>
         /// <filterpriority>2</filterpriority>
-        public override Int32 ReadTimeout { get { return (Int32)(readTimeout / 10000); } set { readTimeout = value * 10000L; } }
+        public override Int32 ReadTimeout { get { return (Int32)(readTimeout / TimeSpan.TicksPerMillisecond); } set { readTimeout = value * TimeSpan.TicksPerMillisecond; } }
         /// <summary>
         /// Gets or sets a value, in miliseconds, that determines how long the stream will attempt to write before timing out.
         /// </summary>
@@ -209,7 +209,7 @@ namespace System.IO {
         /// A value, in miliseconds, that determines how long the stream will attempt to write before timing out.
         ///	</returns>
         /// <filterpriority>2</filterpriority>
-        public override Int32 WriteTimeout { get { return (Int32)(writeTimeout / 10000); } set { writeTimeout = value * 10000L; } }
+        public override Int32 WriteTimeout { get { return (Int32)(writeTimeout / TimeSpan.TicksPerMillisecond); } set { writeTimeout = value * TimeSpan.TicksPerMillisecond; } }
         /// <summary>
         /// When overridden in a derived class, gets a value indicating whether the current stream supports reading.
         /// </summary>
