@@ -189,7 +189,7 @@ namespace FSA
             }
             if(parseMode == ParseModes.FastMoore || parseMode == ParseModes.FastMealy)
             {
-                OpenSuperRun(stream, parseMode);
+                OpenFastRun(stream, parseMode);
                 return;
             }
             var oldOutput = NOTHING;
@@ -260,7 +260,7 @@ namespace FSA
             new IniFileLight(stream);
         }
 
-        private unsafe void OpenSuperRun(Stream stream, ParseModes mode)
+        private unsafe void OpenFastRun(Stream stream, ParseModes mode)
         {
             var reader = new StreamReader(stream);
             // The whole stream is read into memory and run through FastRun in one pass.
