@@ -11,8 +11,7 @@ namespace FsaTest
         static void Main()
         {
             {
-                // This block only builds a two-state machine and throws it away. Its scope keeps
-                // the name states apart from states_ below.
+                // This block only builds a two-state machine and throws it away.
                 MooreState[] states = new MooreState[2];
 
                 states[0] = new MooreState
@@ -29,11 +28,11 @@ namespace FsaTest
                 new MooreAutomaton(states);
             }
 
-            var states_ = new MooreState[3];
+            var wordStates = new MooreState[3];
 
             // Outputs mean 0 for space, 1 for word and 2 for error. The same output numbers are
             // used as the target state indexes.
-            states_[0] = new MooreState
+            wordStates[0] = new MooreState
             {
                 Table = new MooreAsciiTableGenerator {
                     EmptyTransition = 2,
@@ -44,7 +43,7 @@ namespace FsaTest
                 }.GenerateTable(),
                 Output = 0
             };
-            states_[1] = new MooreState
+            wordStates[1] = new MooreState
             {
                 Table = new MooreAsciiTableGenerator {
                     EmptyTransition = 2,
@@ -57,7 +56,7 @@ namespace FsaTest
             };
             // This state has no expressions, so only the empty transition, back to itself, is
             // given. Once a character matches neither \s nor \w, the machine stays in this state.
-            states_[2] = new MooreState
+            wordStates[2] = new MooreState
             {
                 Table = new MooreAsciiTableGenerator {
                     EmptyTransition = 2,
@@ -65,19 +64,19 @@ namespace FsaTest
                 Output = 2
             };
 
-            var auto1 = new MooreAutomaton(states_);
+            var wordAutomaton = new MooreAutomaton(wordStates);
 
             const string input = "abc de #fg";
             int length = input.Length;
 
             for (int i = 0; i < length; i++)
             {
-                Console.Write(auto1.Send(input[i]));
+                Console.Write(wordAutomaton.Send(input[i]));
             }
 
             Console.WriteLine();
 
-            var auto2 = new OutputMappedAutomaton<string>(auto1)
+            var mappedAutomaton = new OutputMappedAutomaton<string>(wordAutomaton)
             {
                 OutputMap =
                 {
@@ -87,19 +86,19 @@ namespace FsaTest
                 }
             };
 
-            // auto1 has already consumed the input in the loop above. It is reset before the input
-            // is sent again through the wrapper built on it.
-            auto1.Reset();
+            // wordAutomaton has already consumed the input in the loop above. It is reset before the
+            // input is sent again through the wrapper built on it.
+            wordAutomaton.Reset();
 
             for (int i = 0; i < length; i++)
             {
-                Console.Write(auto2.SendAndMap(input[i]));
+                Console.Write(mappedAutomaton.SendAndMap(input[i]));
             }
 
             Console.WriteLine();
 
-            var auto3 = new EventedAutomaton(auto1);
-            auto3.OutputChange += (sender, e) =>
+            var eventedAutomaton = new EventedAutomaton(wordAutomaton);
+            eventedAutomaton.OutputChange += (sender, e) =>
             {
                 // An output change away from 1 means a word has just ended, so the collected input
                 // is printed as that word.
@@ -114,22 +113,22 @@ namespace FsaTest
                     Console.WriteLine("Word: {0}", builder);
                 }
             };
-            auto3.StateChanged += (sender, e) => Console.WriteLine("Transition: q{0} -> q{1}", e.State, e.CurrentState);
+            eventedAutomaton.StateChanged += (sender, e) => Console.WriteLine("Transition: q{0} -> q{1}", e.State, e.CurrentState);
 
             // The reset is needed here too, or the third pass would start in whatever state the
             // previous pass left.
-            auto1.Reset();
+            wordAutomaton.Reset();
 
             for (int i = 0; i < length; i++)
             {
-                auto3.Send(input[i]);
+                eventedAutomaton.Send(input[i]);
             }
 
             Console.WriteLine();
 
-            // This machine gives the same three-state layout as auto1. Here the expressions are
-            // attached to each state, not turned into tables beforehand.
-            var auto4 = new ParsingAutomaton(new[]
+            // This machine gives the same three-state layout as wordAutomaton. Here the expressions
+            // are attached to each state, not turned into tables beforehand.
+            var parsingAutomaton = new ParsingAutomaton(new[]
             {
                 new ParsingState {
                     EmptyTransition = 2,
@@ -155,17 +154,17 @@ namespace FsaTest
 
             for (int i = 0; i < length; i++)
             {
-                Console.Write(auto4.Send(input[i]));
+                Console.Write(parsingAutomaton.Send(input[i]));
             }
 
             Console.WriteLine();
 
-            var states_2 = new MealyState[2];
+            var mealyStates = new MealyState[2];
 
             // In a Mealy machine the output rides on the transition. From state 0, space gives 0
             // and a word character gives 1, both staying in state 0. Any other character gives 2
             // and moves to state 1.
-            states_2[0] = new MealyState
+            mealyStates[0] = new MealyState
             {
                     Table = new MealyAsciiTableGenerator {
                         EmptyTransition =
@@ -194,7 +193,7 @@ namespace FsaTest
 
             // State 1 has only the empty transition to itself with output 2, so one error marks
             // the rest of the input as errors.
-            states_2[1] = new MealyState {
+            mealyStates[1] = new MealyState {
                 Table = new MealyAsciiTableGenerator {
                     EmptyTransition =
                         new MealySymbol {
@@ -204,31 +203,31 @@ namespace FsaTest
                 }.GenerateTable()
             };
 
-            var auto5 = new MealyAutomaton(states_2);
+            var mealyAutomaton = new MealyAutomaton(mealyStates);
 
-            MooreState[] states_3 = new MooreState[3];
+            MooreState[] sinkStates = new MooreState[3];
 
-            states_3[0] = new MooreState
+            sinkStates[0] = new MooreState
             {
                 Table = new[] {0, 1, 2},
                 Output = 3
             };
-            states_3[1] = new MooreState
+            sinkStates[1] = new MooreState
             {
                 Table = new[] {0, 1, 2},
                 Output = 4
             };
-            states_3[2] = new MooreState
+            sinkStates[2] = new MooreState
             {
                 Table = new[] {2, 2, 2}, // snake
                 Output = 5
             };
 
-            var auto6 = new MooreAutomaton(states_3);
+            var sinkAutomaton = new MooreAutomaton(sinkStates);
 
             for (int i = 0; i < input.Length; i++)
             {
-                Console.Write(auto5.Send(input[i]));
+                Console.Write(mealyAutomaton.Send(input[i]));
             }
 
             Console.WriteLine();
